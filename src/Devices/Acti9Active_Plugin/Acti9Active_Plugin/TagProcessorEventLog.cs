@@ -234,14 +234,14 @@ namespace SE.DataAcquisition.DeviceDrivers.Acti9Active
     /// <returns>ResultFromPlugin interface object.</returns>
     private ResultFromPlugin RestorePersistedStates(IDevice device)
     {
-        DeviceActi9Active deviceInto = device.Device as DeviceActi9Active;
+        DeviceActi9Active acti9Device = device.Device as DeviceActi9Active;
        
-        if (deviceInto.EventInfo ==  null || deviceInto.EventInfo.Count == 0)
+        if (acti9Device.EventInfo ==  null || acti9Device.EventInfo.Count == 0)
         {
-            deviceInto.EventInfo =  GetAllEventInfo();
+            acti9Device.EventInfo =  GetAllEventInfo();
         }
 
-        foreach (EventInfo entry in deviceInto.EventInfo)
+        foreach (EventInfo entry in acti9Device.EventInfo)
         {
             ResultToPlugin data = device.Send(new RequestFromPluginInfoQuery(string.Format("GET Storage.{0}", entry.Id)));
 
