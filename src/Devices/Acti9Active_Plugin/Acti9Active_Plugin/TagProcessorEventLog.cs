@@ -77,8 +77,8 @@ namespace SE.DataAcquisition.DeviceDrivers.Acti9Active
         {
 
             ResultToPlugin[] data = device.Send(
-            new RequestFromPluginModbusRead((ushort)(entry.ValidRegister - 1), (ushort)entry.NumberRegisters),
-            new RequestFromPluginModbusRead((ushort)(entry.Register - 1), (ushort)entry.NumberRegisters));
+            new RequestFromPluginModbusRead((ushort)(entry.ValidRegister - 1), entry.NumberRegisters),
+            new RequestFromPluginModbusRead((ushort)(entry.Register - 1), entry.NumberRegisters));
 
 
             if (data[0].IsOkay && data[1].IsOkay)
