@@ -83,8 +83,8 @@ namespace SE.DataAcquisition.DeviceDrivers.Acti9Active
 
             if (data[0].IsOkay && data[1].IsOkay)
             {
-                int areRawEventBitsOn = ((data[0] as ResultToPluginRegisters).Value[0] & entry.Mask);
-                if(entry.Id == 330010001 || areRawEventBitsOn != 0)
+                int validEventBits = ((data[0] as ResultToPluginRegisters).Value[0] & entry.Mask);
+                if(entry.Id == 330010001 || validEventBits != 0)
                 {
                     int eventResult = ((data[1] as ResultToPluginRegisters).Value[0] & entry.Mask);
                     if (entry.Id == 31146001)
